@@ -31,6 +31,15 @@ namespace xbox360MediaInterface {
 
     public class FreeStyleParser {
         /// <summary>
+        /// Base address of the console's web interface, used for every console URL.
+        /// </summary>
+        public static string consoleUrl = "http://192.168.0.175:9999/";
+        /// <summary>
+        /// Base address of TheGamesDB's XML API.
+        /// </summary>
+        public static string gamesDbUrl = "http://thegamesdb.net/api/";
+
+        /// <summary>
         /// Reads the title id and full title from the console's local web interface. Failures in
         /// the first block are swallowed and leave those fields null.
         /// </summary>
@@ -46,7 +55,7 @@ namespace xbox360MediaInterface {
             List<string> PropertiesNames;
 
             try {
-                strRESTURL = "http://192.168.0.175:9999/getGameInfo";
+                strRESTURL = consoleUrl + "getGameInfo";
 
 
                 client = new System.Net.WebClient();
@@ -64,7 +73,7 @@ namespace xbox360MediaInterface {
                 // throwing.
                 thisGameInfo.titleid = (string)jPayload["titleid"];
 
-                strRESTURL = "http://192.168.0.175:9999/getLiveInfo";
+                strRESTURL = consoleUrl + "getLiveInfo";
                 stream = client.OpenRead(strRESTURL);
                 reader = new System.IO.StreamReader(stream);
 
@@ -83,7 +92,7 @@ namespace xbox360MediaInterface {
 
             // Nothing from here on is inside a try, so any network or parse error reaches the
             // caller.
-            string url = "http://192.168.0.175:9999/getGameInfo";
+            string url = consoleUrl + "getGameInfo";
             using (System.Net.WebClient wc = new System.Net.WebClient()) {
                 string webData = wc.DownloadString(url);
             }
@@ -93,13 +102,13 @@ namespace xbox360MediaInterface {
             doc.XmlResolver = null;
             doc.Load(url);
 
-            url = "http://192.168.0.175:9999/getProfileInfo";
+            url = consoleUrl + "getProfileInfo";
             using (System.Net.WebClient wc = new System.Net.WebClient()) {
                 string webData = wc.DownloadString(url);
 
             }
 
-            url = "http://192.168.0.175:9999/getLiveInfo";
+            url = consoleUrl + "getLiveInfo";
             using (System.Net.WebClient wc = new System.Net.WebClient()) {
                 string webData = wc.DownloadString(url);
 
@@ -169,7 +178,7 @@ namespace xbox360MediaInterface {
             try {
                 // Only spaces are escaped. "Halo Reach" becomes "Halo%20Reach", and other
                 // characters are sent as given. A null title throws here and yields an empty list.
-                string url = "http://thegamesdb.net/api/GetGamesList.php?name=" + title.Replace(" ", "%20");
+                string url = gamesDbUrl + "GetGamesList.php?name=" + title.Replace(" ", "%20");
 
                 System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
                 doc.XmlResolver = null;
@@ -244,7 +253,7 @@ namespace xbox360MediaInterface {
         public static gameData getGameDataByID(int gameID) {
             gameData game = new gameData();
 
-            string url = "http://thegamesdb.net/api/GetGame.php?id=" + gameID;
+            string url = gamesDbUrl + "GetGame.php?id=" + gameID;
 
             System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
             doc.XmlResolver = null;
@@ -319,7 +328,7 @@ namespace xbox360MediaInterface {
 
             }
             try {
-                game.fanartURL = baseurl + doc.SelectSingleNode("/Data/Game/fanart/original").InnerText;
+                game.fanartURL = baseurl + doc.SelectSingleNode("/Data/Game/Images/fanart/original").InnerText;
             }
             catch {
 

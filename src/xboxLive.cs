@@ -4,12 +4,16 @@ using xbox360MediaInterface;
 
 namespace xbox360MediaInterface {
     public class xboxLive {
+        /// <summary>
+        /// Base address of the Xbox Live profile API; the gamertag is appended to it.
+        /// </summary>
+        public static string profileUrl = "https://xboxapi.com/xml/profile/";
 
         public static xboxLiveData getLiveData(string liveProfile) {
             xboxLiveData liveData = new xboxLiveData();
 
             try {
-                string url = "https://xboxapi.com/xml/profile/" + liveProfile;
+                string url = profileUrl + liveProfile;
 
                 System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
                 doc.XmlResolver = null;
