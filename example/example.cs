@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Net.Http;
 using Newtonsoft.Json;
 using Stubs;
 using xbox360MediaInterface;
@@ -8,7 +9,7 @@ using xbox360MediaInterface;
 /// The library's start: runs the stand-in server from stubs/, points the settings at it, then
 /// calls each public job once and prints what comes back.
 /// </summary>
-public class example {
+public class exampleProgram {
     public static void Main() {
         string url = StandInServer.Start(Path.Combine(AppContext.BaseDirectory, "data"));
         FreeStyleParser.consoleUrl = url + "console/";
@@ -16,6 +17,9 @@ public class example {
         xboxLive.profileUrl = url + "xboxlive/";
         giantBomb.apiKey = "stand-in-key";
 
+        show("FreeStyleParser.getInfo", FreeStyleParser.getInfo());
+        Console.WriteLine("FreeStyleParser.getInfoHTML:");
+        FreeStyleParser.getInfoHTML(new HttpClient().GetStringAsync(FreeStyleParser.consoleUrl).Result);
         show("FreeStyleParser.getGamesByCriteria", FreeStyleParser.getGamesByCriteria("Halo", "Microsoft Xbox 360", null));
         show("FreeStyleParser.getGameDataByID", FreeStyleParser.getGameDataByID(1));
         show("giantBomb.getGamesByID", giantBomb.getGamesByID(20710));

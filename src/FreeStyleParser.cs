@@ -43,7 +43,7 @@ namespace xbox360MediaInterface {
         /// Reads the title id and full title from the console's local web interface. Failures in
         /// the first block are swallowed and leave those fields null.
         /// </summary>
-        public static void getInfo() {
+        public static gameData getInfo() {
             gameData thisGameInfo = new gameData();
 
             string strRESTURL;
@@ -97,11 +97,6 @@ namespace xbox360MediaInterface {
                 string webData = wc.DownloadString(url);
             }
 
-            System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
-            // A null resolver stops the loader from fetching external DTDs or entities.
-            doc.XmlResolver = null;
-            doc.Load(url);
-
             url = consoleUrl + "getProfileInfo";
             using (System.Net.WebClient wc = new System.Net.WebClient()) {
                 string webData = wc.DownloadString(url);
@@ -114,6 +109,7 @@ namespace xbox360MediaInterface {
 
             }
 
+            return thisGameInfo;
         }
 
         /// <summary>

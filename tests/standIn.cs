@@ -18,6 +18,22 @@ public class standIn {
         xboxLive.profileUrl = url + "xboxlive/";
         giantBomb.apiKey = apiKey;
     }
+
+    /// <summary>
+    /// The lines that a call prints on standard output.
+    /// </summary>
+    public static string[] printed(Action call) {
+        TextWriter console = Console.Out;
+        StringWriter output = new StringWriter();
+        Console.SetOut(output);
+        try {
+            call();
+        }
+        finally {
+            Console.SetOut(console);
+        }
+        return output.ToString().Split(Environment.NewLine, StringSplitOptions.RemoveEmptyEntries);
+    }
 }
 
 [CollectionDefinition("stand-in")]
