@@ -27,6 +27,7 @@ public class exampleProgram {
         show("giantBomb.getAlternatePosters", giantBomb.getAlternatePosters(20710));
         show("giantBomb.getGamesDBByID", giantBomb.getGamesDBByID(1));
         show("giantBomb.getGamesDBByCriteria", giantBomb.getGamesDBByCriteria("Halo", "Microsoft Xbox 360"));
+        show("xboxLive.getLiveData", xboxLive.getLiveData("Stand In Player"));
     }
 
     private static void show(string call, object result) {

@@ -21,6 +21,7 @@ namespace xbox360MediaInterface {
 
                 System.Xml.XmlNode nodes = doc.SelectSingleNode("Data/Player/Status/Online_Status");
                 string onlineStatus = nodes.InnerText;
+                liveData.onlineStatus = onlineStatus;
 
                 // "Online playing Halo 3 - Campaign" becomes " halo 3 " with the spaces kept. A
                 // status without '-' makes Remove throw, and nothing is printed.
@@ -42,6 +43,7 @@ namespace xbox360MediaInterface {
                         }
                     }
                 }
+                liveData.game = game;
                 Console.WriteLine("playing " + game.title);
 
 

@@ -3,10 +3,8 @@ using xbox360MediaInterface;
 
 namespace xbox360MediaInterface {
 
-    /// <summary>
-    /// Carries no fields, so getLiveData always returns an empty instance.
-    /// </summary>
     public class xboxLiveData {
-
+        public string onlineStatus { get; set; }
+        public gameData game { get; set; }
     }
 }
