@@ -208,7 +208,7 @@ namespace xbox360MediaInterface {
                     try {
                         // An unparsable or missing date leaves MinValue. Such entries are then
                         // dropped whenever a release date filter is given.
-                        game.releaseDate = System.Convert.ToDateTime(node.SelectSingleNode("ReleaseDate").InnerText);
+                        game.releaseDate = System.Convert.ToDateTime(node.SelectSingleNode("ReleaseDate").InnerText, System.Globalization.CultureInfo.InvariantCulture);
                     }
                     catch {
 
@@ -290,9 +290,9 @@ namespace xbox360MediaInterface {
 
             }
             try {
-                // Parsing follows the current thread culture, so a decimal point may be read
-                // differently on other locales.
-                game.rating = Convert.ToDouble(doc.SelectSingleNode("/Data/Game/Rating").InnerText);
+                // The API writes a decimal point whatever the locale, so parsing uses the invariant
+                // culture.
+                game.rating = Convert.ToDouble(doc.SelectSingleNode("/Data/Game/Rating").InnerText, System.Globalization.CultureInfo.InvariantCulture);
             }
             catch {
 

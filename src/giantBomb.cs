@@ -106,6 +106,12 @@ namespace xbox360MediaInterface {
                         continue;
                     }
 
+                    // A null or empty platform accepts every entry. Otherwise one of the game's
+                    // platforms must match exactly.
+                    if (!string.IsNullOrEmpty(platform) && !game.Platforms.Exists(p => p.Name == platform)) {
+                        continue;
+                    }
+
                     games.Add(data);
 
                 }
@@ -178,7 +184,7 @@ namespace xbox360MediaInterface {
             }
             try {
                 data.platform = game.Platform;
-                data.releaseDate = DateTime.Parse(game.ReleaseDate);
+                data.releaseDate = DateTime.Parse(game.ReleaseDate, System.Globalization.CultureInfo.InvariantCulture);
                 data.developer = game.Developer;
                 data.publisher = game.Publisher;
                 data.description = game.Overview;
@@ -232,7 +238,7 @@ namespace xbox360MediaInterface {
 
                 }
                 try {
-                    data.releaseDate = DateTime.Parse(fullGame.ReleaseDate);
+                    data.releaseDate = DateTime.Parse(fullGame.ReleaseDate, System.Globalization.CultureInfo.InvariantCulture);
                     data.developer = fullGame.Developer;
                 }
                 catch {

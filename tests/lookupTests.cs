@@ -76,6 +76,8 @@ public class lookupTests {
         Assert.Equal("http://gb.test/uploads/original/1/halo3.jpg", games[0].coverURL);
         Assert.Equal("Bungie", games[0].developer);
         Assert.Equal("gb20710", Assert.Single(giantBomb.getGamesByCriteria("halo 3", null, new DateTime(2007, 9, 25))).thegamedbid);
+        Assert.Equal(2, giantBomb.getGamesByCriteria("halo 3", "Xbox 360", null).Count);
+        Assert.Empty(giantBomb.getGamesByCriteria("halo 3", "PC", null));
     }
 
     [Fact]
