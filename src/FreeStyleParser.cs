@@ -52,7 +52,6 @@ namespace xbox360MediaInterface {
             System.IO.Stream stream;
             System.IO.StreamReader reader;
             Newtonsoft.Json.Linq.JObject jPayload;
-            List<string> PropertiesNames;
 
             try {
                 strRESTURL = consoleUrl + "getGameInfo";
@@ -67,7 +66,6 @@ namespace xbox360MediaInterface {
                 // arrive on one line.
                 jPayload = Newtonsoft.Json.Linq.JObject.Parse(reader.ReadLine());
                 stream.Close();
-                PropertiesNames = jPayload.Properties().Select(p => p.Name).ToList();
 
                 // A missing key gives a null token, which casts to a null string rather than
                 // throwing.
@@ -79,7 +77,6 @@ namespace xbox360MediaInterface {
 
                 jPayload = Newtonsoft.Json.Linq.JObject.Parse(reader.ReadLine());
                 stream.Close();
-                PropertiesNames = jPayload.Properties().Select(p => p.Name).ToList();
 
                 thisGameInfo.title = (string)jPayload["fulltitle"];
             }
@@ -94,18 +91,18 @@ namespace xbox360MediaInterface {
             // caller.
             string url = consoleUrl + "getGameInfo";
             using (System.Net.WebClient wc = new System.Net.WebClient()) {
-                string webData = wc.DownloadString(url);
+                wc.DownloadString(url);
             }
 
             url = consoleUrl + "getProfileInfo";
             using (System.Net.WebClient wc = new System.Net.WebClient()) {
-                string webData = wc.DownloadString(url);
+                wc.DownloadString(url);
 
             }
 
             url = consoleUrl + "getLiveInfo";
             using (System.Net.WebClient wc = new System.Net.WebClient()) {
-                string webData = wc.DownloadString(url);
+                wc.DownloadString(url);
 
             }
 
@@ -117,7 +114,6 @@ namespace xbox360MediaInterface {
         /// </summary>
         public static void getInfoHTML(String html) {
             var doc = new HtmlAgilityPack.HtmlDocument();
-            var webGet = new HtmlWeb();
 
             doc.LoadHtml(html);
 
