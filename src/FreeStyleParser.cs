@@ -119,13 +119,13 @@ namespace xbox360MediaInterface {
 
 
             // Single throws unless the page has exactly one body element.
-            HtmlNode html2 = doc.DocumentNode.SelectNodes("//body").Single();
+            HtmlNode body = doc.DocumentNode.SelectNodes("//body").Single();
 
 
             // The leading // starts the search at the document root, so this covers every div in
             // the page. A page with no div makes SelectNodes return null, and the loop then
             // throws.
-            foreach (var div in html2.SelectNodes("//div")) {
+            foreach (var div in body.SelectNodes("//div")) {
                 // Elements without a data-name attribute get a null header and fall to the default
                 // branch.
                 string header = div.Attributes["data-name"] != null ? div.Attributes["data-name"].Value : null;
@@ -141,7 +141,7 @@ namespace xbox360MediaInterface {
                 }
             }
 
-            foreach (var span in html2.SelectNodes("//span")) {
+            foreach (var span in body.SelectNodes("//span")) {
                 string header = span.Attributes["data-name"] != null ? span.Attributes["data-name"].Value : null;
                 switch (header) {
                     case "gameinfo.titleid":
@@ -251,8 +251,8 @@ namespace xbox360MediaInterface {
             doc.XmlResolver = null;
             doc.Load(url);
 
-            System.Xml.XmlNode bannerBaseUrl = doc.SelectSingleNode("/Data/baseImgUrl");
-            String baseurl = bannerBaseUrl.InnerText;
+            System.Xml.XmlNode baseImgUrl = doc.SelectSingleNode("/Data/baseImgUrl");
+            String baseurl = baseImgUrl.InnerText;
             Console.WriteLine("base " + baseurl);
 
             try {

@@ -19,8 +19,8 @@ namespace xbox360MediaInterface {
                 doc.XmlResolver = null;
                 doc.Load(url);
 
-                System.Xml.XmlNode nodes = doc.SelectSingleNode("Data/Player/Status/Online_Status");
-                string onlineStatus = nodes.InnerText;
+                System.Xml.XmlNode statusNode = doc.SelectSingleNode("Data/Player/Status/Online_Status");
+                string onlineStatus = statusNode.InnerText;
                 liveData.onlineStatus = onlineStatus;
 
                 // "Online playing Halo 3 - Campaign" becomes " halo 3 " with the spaces kept. A
