@@ -7,7 +7,7 @@ using xbox360MediaInterface;
 
 /// <summary>
 /// The library's start: runs the stand-in server from stubs/, points the settings at it, then
-/// calls each public job once and prints what comes back.
+/// calls each public lookup once and prints what comes back.
 /// </summary>
 public class exampleProgram {
     public static void Main() {
